@@ -1,0 +1,6 @@
+namespace Pelvavik.AppServer.cOne.Cluster
+{
+    public enum MessageType{
+        None,Hello,Welcome
+    }
+}

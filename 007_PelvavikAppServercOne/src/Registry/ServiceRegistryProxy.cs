@@ -1,0 +1,41 @@
+using System;
+using System.Linq;
+using Castle.Core.Interceptor;
+using Castle.DynamicProxy;
+using Pelvavik.AppServer.cOne.Registry;
+using Pelvavik.AppServer.cOne.Service;
+
+namespace Pelvavik.AppServer.cOne.Registry
+{
+    public class ServiceRegistryProxyFactory
+    {
+        private static ProxyGenerator generator = new ProxyGenerator();
+
+        public static T CreateServiceProxy<T>(IInterceptor interceptor) where T : class
+        {
+            return generator.CreateInterfaceProxyWithoutTarget<T>(interceptor);
+        }
+    }
+
+    public class RegistryProxy : IInterceptor
+    {
+        private static Common.Logging.ILog logger = Common.Logging.LogManager.GetLogger(typeof(RegistryProxy));
+
+        private IRegistry aa;
+        public IRegistry ServiceRegistry
+        {
+            get { return this.aa; }
+            set { this.aa = value; }
+        }
+
+        public void Intercept(IInvocation invocation)
+        {
+            if (invocation.Method.Name.Contains("Init") ||
+                invocation.Method.Name.Contains("Start") ||
+                invocation.Method.Name.Contains("Stop"))
+                return;
+
+            invocation.ReturnValue = invocation.Method.Invoke(ServiceRegistry, invocation.Arguments);
+        }
+    }
+}

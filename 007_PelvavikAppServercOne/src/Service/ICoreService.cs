@@ -1,0 +1,7 @@
+namespace Pelvavik.AppServer.cOne.Service
+{
+    public interface ICoreService : ILifecycleAware
+    {
+        ServiceName Name { get; }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using Pelvavik.AppServer.cOne.Registry;
+using Spring.Objects.Factory;
+using Castle.Core.Interceptor;
+
+namespace Pelvavik.AppServer.cOne.Service
+{
+    public class ServiceProxy : IInterceptor
+    {
+        private static log4net.ILog logger = log4net.LogManager.GetLogger(typeof(ServiceProxy));
+
+        private IRegistry x;
+        private object y;
+        private ServiceName z;
+
+        public IRegistry ServiceRegistry
+        {
+            get { return this.x; }
+            set { this.x = value; }
+        }
+
+        private object RealTarget
+        {
+            get { return this.y; }
+            set { this.y = value; }
+        }
+
+        private ServiceName WrappedServiceName
+        {
+            get { return this.z; }
+            set { this.z = value; }
+        }
+
+        private bool initialized = false;
+        public ServiceProxy(ServiceName serviceName)
+        {
+            WrappedServiceName = serviceName;
+        }
+
+        public void Intercept(IInvocation invocation)
+        {
+            if (invocation.Method.Name.Contains("Init") ||
+                invocation.Method.Name.Contains("Start") ||
+                invocation.Method.Name.Contains("Stop"))
+                return;
+
+            if (!initialized)
+            {
+                RealTarget = ServiceRegistry.GetService(WrappedServiceName);
+            }
+
+            invocation.ReturnValue = invocation.Method.Invoke(RealTarget, invocation.Arguments);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pelvavik.AppServer.cOne.Service
+{
+    public enum ServiceState
+    {
+          None
+        , Initialized
+        , Started
+        , Stopped
+    }
+}
