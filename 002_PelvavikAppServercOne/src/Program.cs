@@ -22,11 +22,10 @@ namespace Pelvavik.AppServer.cOne
         public static void Main(string[] args)
         {
             // Make sure we're running at the location of the application
-            System.Diagnostics.Process curProcess = System.Diagnostics.Process.GetCurrentProcess();
-            // Cuts the executable path at its last backslash to get its folder, so
-            // C:\apps\cOne\cOne.exe becomes C:\apps\cOne.
-            System.IO.Directory.SetCurrentDirectory(curProcess.MainModule.FileName.Substring(0, 
-                                                    curProcess.MainModule.FileName.LastIndexOf("\\")));
+            // The folder of cOne.exe itself: under Mono the process's main module is the runtime.
+            System.IO.Directory.SetCurrentDirectory(System.IO.Path.GetDirectoryName(
+                                                    System.Reflection.Assembly.GetExecutingAssembly().Location));
+            log4net.Config.XmlConfigurator.Configure();
 
             if (args == null || args.Length == 0)
             {

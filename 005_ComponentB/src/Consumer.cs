@@ -2,7 +2,7 @@ using System;
 using Pelvavik.AppServer.cOne.Service;
 
 namespace ComponentB {
-	public class Consumer : AbstractService {
+	public class Consumer : AbstractService, IConsumer {
 
 		#region references
 		public ComponentA.IWillUse WillUse { get; set; }

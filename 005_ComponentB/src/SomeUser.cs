@@ -5,6 +5,8 @@ using Pelvavik.AppServer.cOne.Service;
 namespace ComponentB {
 	public class SomeUser : AbstractService {
 
+		private long min, max, sum, count;
+
 		#region references
 		public IConsumer Consumer { get; set; }
 		#endregion

@@ -3,7 +3,6 @@ using System;
 using Pelvavik.AppServer.cOne;
 using Pelvavik.AppServer.cOne.Service;
 using Pelvavik.AppServer.cOne.Registry;
-using Pelvavik.AppServer.cOne.Messaging;
 
 using NUnit.ConsoleRunner;
 
@@ -31,7 +30,7 @@ namespace Pelvavik.AppServer.cOne.IntegrationTest
             if ( base.Start() )
             {
                 string[] args = new string[2];
-                args[0] = @"/domain:None";
+                args[0] = @"-domain:None";
                 args[1] = this.GetExecutingAssembly();
 
                 Runner.Main(args);

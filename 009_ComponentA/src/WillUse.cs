@@ -6,7 +6,7 @@ using ComponentC;
 
 namespace ComponentA
 {
-    public class WillUse : Pelvavik.AppServer.cOne.Service.AbstractService
+    public class WillUse : Pelvavik.AppServer.cOne.Service.AbstractService, IWillUse
     {
         private IDoStuff injected;
 

@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using Pelvavik.AppServer.cOne.Service;
 using log4net;
 using QuickGraph;
+using QuickGraph.Algorithms;
 using Spring.Context;
 using Spring.Context.Support;
 
@@ -40,7 +41,7 @@ namespace Pelvavik.AppServer.cOne.Deployment
 
         private void DeployNewComponents()
         {
-            foreach (ComponentDescription component in this.graph.Vertices)
+            foreach (ComponentDescription component in this.graph.TopologicalSort())
             {
                 string fileName = component.Name + "-spring.config";
                 IApplicationContext aac = new XmlApplicationContext(fileName);
@@ -132,7 +133,7 @@ namespace Pelvavik.AppServer.cOne.Deployment
         */
         private void CheckCyclicDependency()
         {
-            if (graph.HasCycles())
+            if (!graph.IsDirectedAcyclicGraph())
             {
                 throw new CyclicDependencyException("");
             }

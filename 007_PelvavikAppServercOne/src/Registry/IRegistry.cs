@@ -17,5 +17,6 @@ namespace Pelvavik.AppServer.cOne.Registry
         void RegisterService(ServiceName name, object target);
         ComponentInformation GetComponentForService(ServiceName service);
         object GetService(ServiceName service);
+        string GetRegistryUri();
     }
 }

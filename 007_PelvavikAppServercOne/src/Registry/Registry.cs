@@ -86,6 +86,11 @@ namespace Pelvavik.AppServer.cOne.Registry
             ServiceName foundService = neededServices.First();
             return componentInfo.Services[foundService];
         }
+
+        public string GetRegistryUri()
+        {
+            return serviceHost.BaseAddresses[0].AbsoluteUri;
+        }
         
         public override bool Init()
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Castle.Core.Interceptor;
 using Castle.DynamicProxy;
 using Pelvavik.AppServer.cOne.Registry;
 using Pelvavik.AppServer.cOne.Service;

@@ -1,6 +1,4 @@
 using System;
-using Pelvavik.AppServer.cOne.Model;
-using Pelvavik.AppServer.cOne.Service.Discovery;
 using Spring.Context;
 using Spring.Objects.Factory;
 

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Pelvavik.AppServer.cOne.Registry;
 using Spring.Objects.Factory;
-using Castle.Core.Interceptor;
+using Castle.DynamicProxy;
 
 namespace Pelvavik.AppServer.cOne.Service
 {

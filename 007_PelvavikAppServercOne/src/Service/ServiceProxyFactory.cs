@@ -1,5 +1,4 @@
 using Castle.DynamicProxy;
-using Castle.Core.Interceptor;
 
 namespace Pelvavik.AppServer.cOne.Service
 {
