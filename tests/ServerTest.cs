@@ -44,7 +44,7 @@ namespace Pelvavik.AppServer.cOne.Tests
 
                 server.PressEnter();
                 Assert.IsTrue(server.WaitForExit(), server.Output);
-                StringAssert.Contains("The registry service host is closing...", server.Output);
+                Assert.AreEqual(0, server.ExitCode, server.Output);
             }
         }
 
@@ -62,7 +62,7 @@ namespace Pelvavik.AppServer.cOne.Tests
                     kill.WaitForExit();
                 }
                 Assert.IsTrue(service.WaitForExit(), service.Output);
-                StringAssert.Contains("The registry service host is closing...", service.Output);
+                Assert.AreEqual(0, service.ExitCode, service.Output);
             }
         }
 
