@@ -1,5 +1,8 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Threading;
 using NUnit.Framework;
 
 namespace Pelvavik.AppServer.cOne.Tests
@@ -48,6 +51,12 @@ namespace Pelvavik.AppServer.cOne.Tests
             }
         }
 
+        private static bool HandlesSigterm(int pid)
+        {
+            string caught = File.ReadAllLines("/proc/" + pid + "/status").First(line => line.StartsWith("SigCgt:"));
+            return (Convert.ToUInt64(caught.Substring("SigCgt:".Length).Trim(), 16) & (1UL << 14)) != 0;
+        }
+
         [Test]
         public void ServiceModeStartsUnderMonoServiceAndStopsOnSigterm()
         {
@@ -56,6 +65,11 @@ namespace Pelvavik.AppServer.cOne.Tests
                 "--debug -l:" + Path.Combine(folder, "cOne.lock") + " cOne.exe"))
             {
                 Assert.IsTrue(service.WaitFor("Component [ComponentB]: autostart enabled"), service.Output);
+                // mono-service handles SIGTERM once OnStart has returned; a signal before that just ends it.
+                for (int tries = 0; !HandlesSigterm(service.Id) && tries < 300; tries++)
+                {
+                    Thread.Sleep(100);
+                }
 
                 using (ServerProcess kill = new ServerProcess(folder, "kill", "-TERM " + service.Id))
                 {
