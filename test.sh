@@ -12,7 +12,8 @@ status=0
 MONO_IOMAP=all unshare -n sh -c 'ip link set lo up && ip link set lo multicast on && ip route add 224.0.0.0/4 dev lo &&
   mono "$0" tests/bin/cOne.Tests.dll -noshadow -nologo -xml=tests/TestResult.xml' "$runner" || status=$?
 [ -f tests/TestResult.xml ] || { echo "no test result written"; exit 1; }
-total=$(grep -o '<test-results [^>]*' tests/TestResult.xml | sed 's/.* total="\([0-9]*\)".*/\1/')
-failed=$(grep -o '<test-results [^>]*' tests/TestResult.xml | sed 's/.* errors="\([0-9]*\)" failures="\([0-9]*\)".*/\1 \2/' | awk '{print $1 + $2}')
+results=$(grep -o '<test-results [^>]*' tests/TestResult.xml)
+total=$(echo "$results" | sed 's/.* total="\([0-9]*\)".*/\1/')
+failed=$(echo "$results" | sed 's/.* errors="\([0-9]*\)" failures="\([0-9]*\)".*/\1 \2/' | awk '{print $1 + $2}')
 echo "tests: $((total - failed)) passed, $failed failed"
 [ "$total" -gt 0 ] && [ "$failed" -eq 0 ] && [ "$status" -eq 0 ]
