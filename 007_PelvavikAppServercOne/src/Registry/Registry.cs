@@ -21,70 +21,88 @@ namespace Pelvavik.AppServer.cOne.Registry
         private Thread serviceHostThread;
         private ServiceHost serviceHost;
 
+        // Local callers and remote clients reach the registry on their own threads, so every use of
+        // serviceRegistry, and of the services of its components, holds a lock on it.
         public void RegisterComponent(ComponentInformation component)
         {
-            if (serviceRegistry.ContainsKey(component.Name))
+            lock (serviceRegistry)
             {
-                throw new Exception("ComponentInformation already registered!");
+                if (serviceRegistry.ContainsKey(component.Name))
+                {
+                    throw new Exception("ComponentInformation already registered!");
+                }
+                serviceRegistry.Add(component.Name, component);
             }
-            serviceRegistry.Add(component.Name, component);
 			logger.Info(string.Format("Registered component {0}", component));
         }
 
         public void UnregisterComponent(string componentName)
         {
-            if (!serviceRegistry.ContainsKey(componentName))
+            lock (serviceRegistry)
             {
-                throw new Exception("ComponentInformation is missing!");
+                if (!serviceRegistry.ContainsKey(componentName))
+                {
+                    throw new Exception("ComponentInformation is missing!");
+                }
+                serviceRegistry.Remove(componentName);
             }
-            serviceRegistry.Remove(componentName);
 			logger.Info(string.Format("Unregistered component {0}", componentName));
         }
         
         public ComponentInformation[] GetRegisteredComponents()
         {
-	        return serviceRegistry.Values.ToArray();
+	        lock (serviceRegistry) return serviceRegistry.Values.ToArray();
         }
         
         public ComponentInformation GetRegisteredComponentsForName(string componentName)
         {
-	    	return serviceRegistry[componentName];
+	    	lock (serviceRegistry) return serviceRegistry[componentName];
         }
 
         public void RegisterService(ServiceName service, object target)
         {
-            if (!serviceRegistry.ContainsKey(service.Component))
+            ComponentInformation componentInfo;
+            lock (serviceRegistry)
             {
-                throw new Exception("ComponentInformation is missing!");
+                if (!serviceRegistry.ContainsKey(service.Component))
+                {
+                    throw new Exception("ComponentInformation is missing!");
+                }
+                componentInfo = serviceRegistry[service.Component];
+                componentInfo.AddService(service, target);
             }
-            ComponentInformation componentInfo = serviceRegistry[service.Component];
-            componentInfo.AddService(service, target);
 			logger.Info(string.Format("Registered service {0} in component {1}", service, componentInfo));
         }
 
         public ComponentInformation GetComponentForService(ServiceName service)
         {
-            if (!serviceRegistry.ContainsKey(service.Component))
+            lock (serviceRegistry)
             {
-                throw new Exception();
+                if (!serviceRegistry.ContainsKey(service.Component))
+                {
+                    throw new Exception();
+                }
+                return serviceRegistry[service.Component];
             }
-            return serviceRegistry[service.Component];
         }
 
         public object GetService(ServiceName service)
         {
-            if (!serviceRegistry.ContainsKey(service.Component))
+            lock (serviceRegistry)
             {
-                throw new Exception();
-            }
-            ComponentInformation componentInfo = serviceRegistry[service.Component];
-            var neededServices =
-                from neededService in componentInfo.Services.Keys
-                where neededService.Contract.Equals(service.Contract)
-                select neededService;
+                if (!serviceRegistry.ContainsKey(service.Component))
+                {
+                    throw new Exception();
+                }
+                ComponentInformation componentInfo = serviceRegistry[service.Component];
+                var neededServices =
+                    from neededService in componentInfo.Services.Keys
+                    where neededService.Contract.Equals(service.Contract)
+                    select neededService;
 
-            ServiceName foundService = neededServices.First();
-            return componentInfo.Services[foundService];
+                ServiceName foundService = neededServices.First();
+                return componentInfo.Services[foundService];
+            }
         }
 
         public string GetRegistryUri()
@@ -136,7 +154,8 @@ namespace Pelvavik.AppServer.cOne.Registry
 		        serviceHost.Open();
 		        logger.Info("The registry service host is up and running.");
 		        lock(this) {
-			        Monitor.Wait(this);
+			        // Stop may have come before this thread got here; its Pulse is then gone.
+			        if (CurrentServiceState != ServiceState.Stopped) Monitor.Wait(this);
 		        }
 		        logger.Warn("The registry service host is closing...");
 				serviceHost.Close();

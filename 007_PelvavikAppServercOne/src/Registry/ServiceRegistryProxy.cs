@@ -32,7 +32,11 @@ namespace Pelvavik.AppServer.cOne.Registry
             if (invocation.Method.Name.Contains("Init") ||
                 invocation.Method.Name.Contains("Start") ||
                 invocation.Method.Name.Contains("Stop"))
+            {
+                // The Registry's lifecycle belongs to cOne itself: the call is skipped, not failed.
+                invocation.ReturnValue = true;
                 return;
+            }
 
             invocation.ReturnValue = invocation.Method.Invoke(ServiceRegistry, invocation.Arguments);
         }

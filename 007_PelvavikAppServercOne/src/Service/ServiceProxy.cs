@@ -40,10 +40,14 @@ namespace Pelvavik.AppServer.cOne.Service
 
         public void Intercept(IInvocation invocation)
         {
-            if (invocation.Method.Name.Contains("Init") ||
-                invocation.Method.Name.Contains("Start") ||
-                invocation.Method.Name.Contains("Stop"))
+            if (invocation.Method.Name == "Init" ||
+                invocation.Method.Name == "Start" ||
+                invocation.Method.Name == "Stop")
+            {
+                // The target's lifecycle belongs to its own component: the call is skipped, not failed.
+                invocation.ReturnValue = true;
                 return;
+            }
 
             if (!initialized)
             {
