@@ -49,7 +49,7 @@ namespace Pelvavik.AppServer.cOne.Service
 
             ServiceName target = obj as ServiceName;
 
-            return target.GetHashCode().Equals(this.GetHashCode());
+            return target.ToString().Equals(this.ToString());
         }
 
         public override int GetHashCode()

@@ -59,7 +59,7 @@ namespace Pelvavik.AppServer.cOne.Service
 
 		    ServiceName other = (obj as ServiceName);
 
-		    return other.GetHashCode().Equals(this.GetHashCode());
+		    return other.ToString().Equals(this.ToString());
 	    }
 
 	    public override int GetHashCode()
