@@ -54,7 +54,7 @@ namespace Pelvavik.AppServer.cOne.Service
 			}
 			logger.DebugFormat("{0} initialized", Name);
 			
-			state = INITIALIZED;
+			state |= INITIALIZED;
 			
 			return true;
 		}
@@ -69,7 +69,7 @@ namespace Pelvavik.AppServer.cOne.Service
 
 			logger.DebugFormat("{0} running", Name);
 			
-			state = STARTED;
+			state |= STARTED;
 			
 			return true;
 		}

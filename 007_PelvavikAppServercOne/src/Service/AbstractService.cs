@@ -50,7 +50,7 @@ namespace Pelvavik.AppServer.cOne.Service
 				return false;
 			}
 			logger.DebugFormat("{0} initialized", Name);
-			state = INITIALIZED;
+			state |= INITIALIZED;
 			return true;
 		}
 		
@@ -61,7 +61,7 @@ namespace Pelvavik.AppServer.cOne.Service
 				return false;
 			}
 			logger.DebugFormat("{0} running", Name);
-			state = STARTED;
+			state |= STARTED;
 			return true;
 		}
 		
