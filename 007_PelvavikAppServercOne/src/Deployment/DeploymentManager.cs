@@ -81,8 +81,11 @@ namespace Pelvavik.AppServer.cOne.Deployment
             XmlSerializer ser = new XmlSerializer(typeof(ComponentDescription));
             foreach (FileInfo file in fileInfos)
             {
-                TextReader reader = new StreamReader(file.FullName);
-                ComponentDescription component = (ComponentDescription)ser.Deserialize(reader);
+                ComponentDescription component;
+                using (TextReader reader = new StreamReader(file.FullName))
+                {
+                    component = (ComponentDescription)ser.Deserialize(reader);
+                }
 
                 components.FoundComponents.Add(component.Name, component);
             }
@@ -98,6 +101,11 @@ namespace Pelvavik.AppServer.cOne.Deployment
                 {
                     foreach (string s in ccc.Value.Dependencies)
                     {
+                        if (!components.FoundComponents.ContainsKey(s))
+                        {
+                            throw new KeyNotFoundException(string.Format(
+                                "{0} depends on {1}, which has no description to deploy", ccc.Value, s));
+                        }
                         ComponentDescription desc = components.FoundComponents[s];
                         SEdge<ComponentDescription> edge = new SEdge<ComponentDescription>(desc, ccc.Value);
                         edges.Add(edge);
