@@ -193,10 +193,9 @@ namespace Pelvavik.AppServer.cOne.Cluster
                             this.EventManager.Publish("topic:/infrastructure/cluster/gone", departed);
                         }
                     }
-                }
 
-                lock (this.previouslyReceivedMessages)
-                {
+                    // Cleared under the same lock as the evaluation, so no message arriving in
+                    // between is dropped unread.
                     previouslyReceivedMessages.Clear();
                 }
 
