@@ -6,29 +6,29 @@ namespace Pelvavik.AppServer.cOne.Service
 	[DataContract]
 	public class ServiceName
 	{
-		private string t;
-		private string u;
-		private string v;
+		private string name;
+		private string component;
+		private string contract;
 
 		[DataMember]
 		public string Name
 		{
-			get { return this.t; }
-			private set { this.t = value; }
+			get { return this.name; }
+			private set { this.name = value; }
 		}
 
 		[DataMember]
 		public string Component
 		{
-			get { return this.u; }
-			private set { this.u = value; }
+			get { return this.component; }
+			private set { this.component = value; }
 		}
 
 		[DataMember]
 		public string Contract
 		{
-			get { return this.v; }
-			private set { this.v = value; }
+			get { return this.contract; }
+			private set { this.contract = value; }
 		}
 
 	    public ServiceName(string name, string component, string contract)
@@ -57,7 +57,7 @@ namespace Pelvavik.AppServer.cOne.Service
 			    return false;
 		    }
 
-		    ServiceName other = (obj as ServiceName);
+		    ServiceName other = obj as ServiceName;
 
 		    return other.ToString().Equals(this.ToString());
 	    }

@@ -10,26 +10,26 @@ namespace Pelvavik.AppServer.cOne.Service
     {
         private static log4net.ILog logger = log4net.LogManager.GetLogger(typeof(ServiceProxy));
 
-        private IRegistry x;
-        private object y;
-        private ServiceName z;
+        private IRegistry serviceRegistry;
+        private object realTarget;
+        private ServiceName wrappedServiceName;
 
         public IRegistry ServiceRegistry
         {
-            get { return this.x; }
-            set { this.x = value; }
+            get { return this.serviceRegistry; }
+            set { this.serviceRegistry = value; }
         }
 
         private object RealTarget
         {
-            get { return this.y; }
-            set { this.y = value; }
+            get { return this.realTarget; }
+            set { this.realTarget = value; }
         }
 
         private ServiceName WrappedServiceName
         {
-            get { return this.z; }
-            set { this.z = value; }
+            get { return this.wrappedServiceName; }
+            set { this.wrappedServiceName = value; }
         }
 
         private bool initialized = false;
