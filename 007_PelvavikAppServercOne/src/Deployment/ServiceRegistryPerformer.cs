@@ -6,12 +6,12 @@ namespace Pelvavik.AppServer.cOne.Deployment
     public class ServiceRegistryPerformer : AbstractService
     {
         private static log4net.ILog logger = log4net.LogManager.GetLogger(typeof(ServiceRegistryPerformer));
-        private IDictionary<string, IService> s;
+        private IDictionary<string, IService> localServices;
 
         public IDictionary<string, IService> LocalServices
         {
-          get { return this.s; }
-          set { this.s = value; }
+          get { return this.localServices; }
+          set { this.localServices = value; }
         }
 
         public void RegisterServices()
@@ -26,7 +26,7 @@ namespace Pelvavik.AppServer.cOne.Deployment
         {
             if (base.Start())
             {
-                logger.DebugFormat(string.Format("ServiceRegistryPerformer starting"));
+                logger.Debug("ServiceRegistryPerformer starting");
 
                 RegisterServices();
 

@@ -20,11 +20,11 @@ namespace Pelvavik.AppServer.cOne.Registry
     {
         private static Common.Logging.ILog logger = Common.Logging.LogManager.GetLogger(typeof(RegistryProxy));
 
-        private IRegistry aa;
+        private IRegistry serviceRegistry;
         public IRegistry ServiceRegistry
         {
-            get { return this.aa; }
-            set { this.aa = value; }
+            get { return this.serviceRegistry; }
+            set { this.serviceRegistry = value; }
         }
 
         public void Intercept(IInvocation invocation)
