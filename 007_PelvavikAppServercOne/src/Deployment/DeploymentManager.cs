@@ -14,12 +14,12 @@ namespace Pelvavik.AppServer.cOne.Deployment
     public class DeploymentManager : AbstractService, IDeploymentManager
     {
         private ArrayAdjacencyGraph<ComponentDescription, SEdge<ComponentDescription>> graph;
-        private IServiceLifecycleManager w;
+        private IServiceLifecycleManager lifecycleManager;
         private ComponentList components = null;
         public IServiceLifecycleManager LifecycleManager
         {
-            get { return this.w; }
-            set { this.w = value; }
+            get { return this.lifecycleManager; }
+            set { this.lifecycleManager = value; }
         }
 
         private static ILog logger = LogManager.GetLogger(typeof(DeploymentManager));
@@ -44,9 +44,9 @@ namespace Pelvavik.AppServer.cOne.Deployment
             foreach (ComponentDescription component in this.graph.TopologicalSort())
             {
                 string fileName = component.Name + "-spring.config";
-                IApplicationContext aac = new XmlApplicationContext(fileName);
+                IApplicationContext context = new XmlApplicationContext(fileName);
 
-                dynamic serviceRegistryProxy = aac["ServiceRegistryProxy"];
+                dynamic serviceRegistryProxy = context["ServiceRegistryProxy"];
                 serviceRegistryProxy.ServiceRegistry = this.ServiceRegistry;
 
                 this.ServiceRegistry.RegisterComponent(new ComponentInformation(
@@ -55,7 +55,7 @@ namespace Pelvavik.AppServer.cOne.Deployment
                 if (component.Autostart)
                 {
                     logger.InfoFormat("Component {0}: autostart enabled", component);
-                    dynamic lifecycleObject = aac["ServiceLifecycleManager"];
+                    dynamic lifecycleObject = context["ServiceLifecycleManager"];
 
                     lifecycleObject.Init();
                     lifecycleObject.Start();
@@ -96,20 +96,19 @@ namespace Pelvavik.AppServer.cOne.Deployment
             List<SEdge<ComponentDescription>> edges = new List<SEdge<ComponentDescription>>();
             foreach (KeyValuePair<string, ComponentDescription> pair in components.FoundComponents)
             {
-                KeyValuePair<string, ComponentDescription> ccc = pair;
-                if (ccc.Value.Dependencies != null)
+                if (pair.Value.Dependencies != null)
                 {
-                    foreach (string s in ccc.Value.Dependencies)
+                    foreach (string dependency in pair.Value.Dependencies)
                     {
-                        if (!components.FoundComponents.ContainsKey(s))
+                        if (!components.FoundComponents.ContainsKey(dependency))
                         {
                             throw new KeyNotFoundException(string.Format(
-                                "{0} depends on {1}, which has no description to deploy", ccc.Value, s));
+                                "{0} depends on {1}, which has no description to deploy", pair.Value, dependency));
                         }
-                        ComponentDescription desc = components.FoundComponents[s];
-                        SEdge<ComponentDescription> edge = new SEdge<ComponentDescription>(desc, ccc.Value);
+                        ComponentDescription desc = components.FoundComponents[dependency];
+                        SEdge<ComponentDescription> edge = new SEdge<ComponentDescription>(desc, pair.Value);
                         edges.Add(edge);
-                        logger.Debug(string.Format("{0} depends on {1}", ccc.Value, desc));
+                        logger.Debug(string.Format("{0} depends on {1}", pair.Value, desc));
                     }
                 }
             }
@@ -119,11 +118,10 @@ namespace Pelvavik.AppServer.cOne.Deployment
 
             foreach (KeyValuePair<string, ComponentDescription> pair in components.FoundComponents)
             {
-                KeyValuePair<string, ComponentDescription> ccc = pair;
                 //Add nodes with no incoming or outgoing edges
-                if (!adj.ContainsVertex(ccc.Value))
+                if (!adj.ContainsVertex(pair.Value))
                 {
-                    adj.AddVertex(ccc.Value);
+                    adj.AddVertex(pair.Value);
                 }
             }
             graph = adj.ToArrayAdjacencyGraph();
@@ -154,19 +152,19 @@ namespace Pelvavik.AppServer.cOne.Deployment
             ComponentDescription c = new ComponentDescription { Name = "ComponentC", Dependencies = null };
             ComponentDescription d = new ComponentDescription { Name = "ComponentD", Dependencies = new[] { "ComponentA" } };
 
-            XmlSerializer dd = new XmlSerializer(typeof(ComponentDescription));
-            TextWriter t2w = new StreamWriter(@"..\..\..\ServiceAContract\componenta-description.xml");
-            TextWriter t3w = new StreamWriter(@"..\..\..\ServiceBContract\componentb-description.xml");
-            TextWriter t4w = new StreamWriter(@"..\..\..\ServiceCContract\componentc-description.xml");
-            TextWriter t5w = new StreamWriter(@"..\..\..\ServiceDContract\componentd-description.xml");
-            dd.Serialize(t2w, a);
-            t2w.Close();
-            dd.Serialize(t3w, b);
-            t3w.Close();
-            dd.Serialize(t4w, c);
-            t4w.Close();
-            dd.Serialize(t5w, d);
-            t5w.Close();
+            XmlSerializer serializer = new XmlSerializer(typeof(ComponentDescription));
+            TextWriter aWriter = new StreamWriter(@"..\..\..\ServiceAContract\componenta-description.xml");
+            TextWriter bWriter = new StreamWriter(@"..\..\..\ServiceBContract\componentb-description.xml");
+            TextWriter cWriter = new StreamWriter(@"..\..\..\ServiceCContract\componentc-description.xml");
+            TextWriter dWriter = new StreamWriter(@"..\..\..\ServiceDContract\componentd-description.xml");
+            serializer.Serialize(aWriter, a);
+            aWriter.Close();
+            serializer.Serialize(bWriter, b);
+            bWriter.Close();
+            serializer.Serialize(cWriter, c);
+            cWriter.Close();
+            serializer.Serialize(dWriter, d);
+            dWriter.Close();
         }
     }
 }
