@@ -93,10 +93,10 @@ namespace Pelvavik.AppServer.cOne
         protected override void OnStop()
         {
             // Stop lifecycle aware components
-            string[] components = RootContext.GetObjectNamesForType(typeof(ICoreService));
-            foreach (string component in components)
+            string[] coreServices = RootContext.GetObjectNamesForType(typeof(ICoreService));
+            foreach (string serviceName in coreServices)
             {
-                ICoreService service = RootContext[component] as ICoreService;
+                ICoreService service = RootContext[serviceName] as ICoreService;
 
                 service.Stop();
             }
