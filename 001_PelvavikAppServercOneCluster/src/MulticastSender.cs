@@ -28,7 +28,7 @@ namespace Pelvavik.AppServer.cOne.Cluster
             get { return portNumber; }
             set { portNumber = value; }
         }
-        private UdpClient sender
+        private UdpClient SenderClient
         {
             get { return senderClient; }
             set { senderClient = value; }
@@ -57,7 +57,7 @@ namespace Pelvavik.AppServer.cOne.Cluster
             if (base.Init())
             {
                 logger.InfoFormat("Starting sender socket on {0}:{1}...",GroupIpAddress,PortNumber);
-                sender = new UdpClient();
+                SenderClient = new UdpClient();
                 GroupEndPoint = new IPEndPoint(IPAddress.Parse(GroupIpAddress), PortNumber);
                 logger.Info("...sender socket connected");
                 return true;
@@ -98,7 +98,7 @@ namespace Pelvavik.AppServer.cOne.Cluster
         {
             if (base.Stop())
             {
-                sender.Close();
+                SenderClient.Close();
                 return true;
             }
             else return false;
@@ -112,7 +112,7 @@ namespace Pelvavik.AppServer.cOne.Cluster
         {
 
             byte[] binaryPacket=message.ToByteArray();
-            sender.Send(binaryPacket, binaryPacket.Length, GroupEndPoint);
+            SenderClient.Send(binaryPacket, binaryPacket.Length, GroupEndPoint);
             
         }
 
