@@ -155,7 +155,7 @@ namespace Pelvavik.AppServer.cOne.Cluster
                         // instance never registers itself.
                         if (!string.Equals(m.ServerId, Helper.ServerId))
                         {
-                            if (!registeredParticipants.Contains((m.ServerId)))
+                            if (!registeredParticipants.Contains(m.ServerId))
                             {
                                 logger.DebugFormat("New participant {0} -> register", m.ServerId);
                                 lock(this.registeredParticipants)
